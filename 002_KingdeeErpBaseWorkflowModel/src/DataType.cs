@@ -1,0 +1,13 @@
+using System;
+
+namespace Kingdee.Erp.Base.Workflow.Model
+{
+	/// <summary>
+	/// Base for the data-type forms read by DataTypeUtils.ReadDateType.
+	/// </summary>
+	[Serializable]
+	public abstract class DataType
+	{
+		public DataType() { }
+	}
+}
