@@ -349,15 +349,15 @@ namespace Kingdee.Erp.Base.Workflow.Model
 
             #endregion
             _parent = parent;
-            // Activities inside a block inherit the block's process. A parent that is neither
-            // Process nor BlockActivity throws InvalidCastException.
+            // Activities inside an activity set inherit the set's process. A parent that is
+            // neither Process nor ActivitySet throws InvalidCastException.
             if (parent is Process)
             {
                 _process = (Process)parent;
             }
             else
             {
-                _process = ((BlockActivity)parent)._process;
+                _process = ((ActivitySet)parent).Process;
             }
 		}
 

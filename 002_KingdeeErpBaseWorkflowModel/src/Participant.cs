@@ -202,7 +202,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
                 {
                     throw new XpdlParseException(LocalUtils.FormatResourceString("RelationType is null."));
                 }
-                throw new XpdlParseException(LocalUtils.FormatResourceString("invalid relationType value :" + relationType));
+                throw new XpdlParseException(LocalUtils.FormatResourceString("invalid relationType value :") + relationType);
             }
         }
         #endregion

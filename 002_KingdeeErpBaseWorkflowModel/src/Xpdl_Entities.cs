@@ -133,7 +133,11 @@ namespace Kingdee.Erp.Base.Workflow.Model
         /// <summary>
         /// 触发指定的子流程
         /// </summary>
-        SubFlow
+        SubFlow,
+        /// <summary>
+        /// 由人工执行
+        /// </summary>
+        Manual
     }
 
     /// <summary>
