@@ -15,6 +15,17 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
         public CompileExecuteEngine()
         { }
 
+        private Hashtable _importNameSpaces;
+
+        /// <summary>
+        /// 调用方导入的命名空间(命名空间名 -> CodeNamespaceImport)，加入生成代码的引用
+        /// </summary>
+        public Hashtable ImportNameSpaces
+        {
+            get { return _importNameSpaces; }
+            set { _importNameSpaces = value; }
+        }
+
         /// <summary>
         /// 直接根据表达式求表达式的值(没有上下文变量)
         /// </summary>
@@ -73,7 +84,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
                 // When compilation fails the compiler output is the only diagnostic; it reads the
                 // eighth line when there are more than seven, and gives an empty detail otherwise.
                 string detail = cr.Output.Count > 7 ? cr.Output[7] : string.Empty;
-                throw new Exceptions.CSharpShellException("expression eval error. expression is '" + express + "' " + detail, e);
+                throw new CSharpShellException("expression eval error. expression is '" + express + "' " + detail, e);
             }
 
             Type complieType = objAssembly.GetType("CSharpShell.Temporary.TempClass");
@@ -153,6 +164,14 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
             nameSpace.Imports.Add(new CodeNamespaceImport("System"));
             //引用system.Collections命名空间
             nameSpace.Imports.Add(new CodeNamespaceImport("System.Collections"));
+            //引用调用方导入的命名空间
+            if (_importNameSpaces != null)
+            {
+                foreach (CodeNamespaceImport import in _importNameSpaces.Values)
+                {
+                    nameSpace.Imports.Add(import);
+                }
+            }
 
             //定义动态代码类型TempClass的类
             CodeTypeDeclaration cc = new CodeTypeDeclaration("TempClass");

@@ -3,6 +3,7 @@ using System.CodeDom;
 using System.Collections;
 using System.Collections.Specialized;
 using System.ComponentModel;
+using System.IO;
 using System.Reflection;
 
 using Kingdee.BOS.SystemFramework.CSharpShell.CodeDom;
@@ -637,7 +638,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 					{	
 						return object.Equals(leftValue,rightValue);
 					}
-				case CodeBinaryOperatorType.InequalityOperator:
+				case CodeBinaryOperatorType.IdentityInequality:
 					if(leftValue is string)
 					{
 						string s = rightValue.ToString();
@@ -1181,6 +1182,45 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 							return type;
 						}
 						type = a.GetType("System." + typeName);
+						if(type != null)
+						{
+							return type;
+						}
+					}
+				}
+			}
+
+			// 导入的命名空间及引用的程序集
+			if(type == null)
+			{
+				ArrayList names = new ArrayList();
+				names.Add(typeName);
+				if(_importNameSpaces != null)
+				{
+					foreach(string nameSpace in _importNameSpaces.Keys)
+					{
+						names.Add(nameSpace + "." + typeName);
+					}
+				}
+				ArrayList assemblies = new ArrayList(AppDomain.CurrentDomain.GetAssemblies());
+				foreach(string assemblyName in _refAssembles)
+				{
+					// 与编译时一样，先找给定的路径，再找运行时目录
+					try
+					{
+						assemblies.Add(Assembly.LoadFrom(File.Exists(assemblyName)? assemblyName:
+							Path.Combine(System.Runtime.InteropServices.RuntimeEnvironment.GetRuntimeDirectory(), assemblyName)));
+					}
+					catch(IOException)
+					{
+						// 加载不了的程序集不参与查找
+					}
+				}
+				foreach(Assembly a in assemblies)
+				{
+					foreach(string name in names)
+					{
+						type = a.GetType(name);
 						if(type != null)
 						{
 							return type;
@@ -2298,6 +2338,25 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 		private StringCollection _refAssembles = new StringCollection();
 
 		private ITypeLoader _typeLoader;
+
+		///<property name="ImportNameSpaces">
+		///<summary>
+		/// 导入的命名空间(命名空间名 -> CodeNamespaceImport)，GetTypeByName 逐一尝试
+		///</summary>
+		///</property>
+		public Hashtable ImportNameSpaces
+		{
+			get
+			{
+				return _importNameSpaces;
+			}
+			set
+			{
+				_importNameSpaces = value;
+			}
+		}
+
+		private Hashtable _importNameSpaces;
 		
 		#region 表达式转换
 
@@ -2408,7 +2467,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 				case CodeBinaryOperatorType.IdentityEquality:
 					op = "==";
 					break;
-				case CodeBinaryOperatorType.InequalityOperator:
+				case CodeBinaryOperatorType.IdentityInequality:
 					op = "!=";
 					break;
 				case CodeBinaryOperatorType.LessThan:

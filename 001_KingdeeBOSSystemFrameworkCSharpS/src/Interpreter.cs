@@ -123,6 +123,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 		public void GenerateCSharptCode(string text, Hashtable context)
 		{
 			CodeExpression expr = Parser.Parse(text);
+			((CompileExecuteEngine)ExecuteEngine).ImportNameSpaces = importNameSpaces;
 			((CompileExecuteEngine)ExecuteEngine).GenerateCSharptCode(expr, context);
 		}
 
@@ -155,9 +156,10 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 		{
 			CodeExpression expr = Parser.Parse(statement);
 
-			// The current TypeLoader is copied into the shared interpreting engine on every call,
-			// so a later change to TypeLoader applies to the next evaluation.
+			// The current TypeLoader and imported namespaces are copied into the shared interpreting
+			// engine on every call, so a later change applies to the next evaluation.
 			InterpreteExecuteEngine.TypeLoader = _typeLoader;
+			InterpreteExecuteEngine.ImportNameSpaces = importNameSpaces;
 
 			return InterpreteExecuteEngine.Eval(expr, context, ReferencedAssemblies);
 		}
@@ -165,6 +167,8 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 		public object EvalWithCompile(string statement, Hashtable context)
 		{
 			CodeExpression expr = Parser.Parse(statement);
+			if (ExecuteEngine is CompileExecuteEngine)
+				((CompileExecuteEngine)ExecuteEngine).ImportNameSpaces = importNameSpaces;
 			return ExecuteEngine.Eval(expr, context, ReferencedAssemblies);
 		}
 
