@@ -263,6 +263,70 @@ namespace Tests
         }
 
         [Fact]
+        public void CloneReadsBackWhatToXmlWrites()
+        {
+            Package original = new Package(LoadDocument());
+            Package clone = original.Clone();
+
+            Assert.Equal("Test vendor", clone.Header.Vendor);
+            Assert.Equal(original.Header.Created, clone.Header.Created);
+            Assert.Equal("hr", clone.Header.PriorityUnit);
+            Assert.Equal(ConformanceClass.FullBlocked, clone.ConformanceClass);
+            Assert.Equal("text/csharp", clone.Script.Type);
+            Assert.Equal("expr", clone.Script.Grammar);
+            Assert.Null(clone.RedefinableHeader);
+            Assert.Empty(clone.ExternalPackages);
+            Assert.Empty(clone.ExtendedAttributes);
+
+            TypeDeclaration money = (TypeDeclaration)Find(clone.TypeDeclarations, "money");
+            Assert.Equal("An amount", money.Description);
+            Assert.Equal("2", money.ExtendedAttributes["Scale"]);
+
+            Assert.Equal(4, clone.Participants.Count);
+            Participant dept = (Participant)Find(clone.Participants, "dept");
+            Assert.Equal(ParticipantType.OrganizationalUnit, dept.ParticipantType);
+            Assert.Equal("Buyers", dept.Description);
+            Assert.Equal(2, dept.OrgType);
+            Assert.Equal("ns", ((Participant)Find(clone.Participants, "pool")).ExternalReference.Namesapce);
+            Participant boss = (Participant)Find(clone.Participants, "boss");
+            Assert.Equal("p9", boss.ParterId);
+            Assert.Equal(RelationType.IndirectSupervisor, boss.RelationType);
+            Assert.Equal(RelationRefercenceType.ProcessInitator, boss.RefercenceType);
+
+            Application mail = (Application)Find(clone.Applications, "mail");
+            Assert.Equal("Sends mail", mail.Description);
+            Assert.Equal("Send", mail.Operate);
+            FormalParameter to = (FormalParameter)mail.FormalParameters["to"];
+            Assert.Equal(1, to.Index);
+            Assert.Equal(FormalParameterMode.Out, to.Mode);
+            Assert.Equal("STRING", ((BasicType)to.DataType).Type);
+
+            Assert.Equal(11, clone.DataFields.Count);
+            DataField count = (DataField)Find(clone.DataFields, "count");
+            Assert.True(count.IsArray);
+            Assert.Equal(4, count.Length);
+            Assert.Equal(7, count.InitialValue);
+            Assert.Equal(new DateTime(2024, 2, 3), ((DataField)Find(clone.DataFields, "day")).InitialValue);
+            Assert.Equal("Order title", ((DataField)Find(clone.DataFields, "title")).Description);
+            Assert.Equal("money", ((DeclaredType)((DataField)Find(clone.DataFields, "cost")).DataType).Id);
+            DataField order = (DataField)Find(clone.DataFields, "order");
+            Assert.Equal("erp", ((ExternalReference)order.DataType).Location);
+            Assert.Equal("head", order.ExtendedAttributes["Bind"]);
+
+            Process process = Order(clone);
+            Assert.Equal("start", process.StartActivity.Id);
+            Assert.Equal("end", process.EndActivity.Id);
+            Assert.Equal(5, process.Activities.Count);
+            Assert.Equal(5, process.Transitions.Count);
+            Assert.Equal(2, process.GetActivity("approve").Performers.Count);
+            Assert.Equal("15", process.AutoCreateDate);
+            Assert.Equal("checked", process.GetActivitySet("review").GetTransition("c1").ToActivity.Id);
+
+            StringWriter writer = new StringWriter();
+            Assert.True(clone.CheckValid(writer));
+        }
+
+        [Fact]
         public void ReaderFillsHeaderAndScript()
         {
             XmlDocument doc = LoadDocument();

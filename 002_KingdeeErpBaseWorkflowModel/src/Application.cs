@@ -68,7 +68,23 @@ namespace Kingdee.Erp.Base.Workflow.Model
         #region internal method
         internal XmlElement ToXml( XmlDocument xmlDoc)
         {
-            throw new Exception( "TODO" );
+            XmlElement application = xmlDoc.CreateElement( "Application" );
+            application.Attributes.Append( XmlUtils.CreateXmlAttribute( xmlDoc, "Id", Id ) );
+            application.Attributes.Append( XmlUtils.CreateXmlAttribute( xmlDoc, "Name", Name ) );
+            application.AppendChild( XmlUtils.CreateXmlElement( xmlDoc, "Description", Description ) );
+            if( ExternalReference != null )
+            {
+                application.AppendChild( ExternalReference.ToXml( xmlDoc ) );
+            }
+
+            XmlElement fmlParams = xmlDoc.CreateElement( "FormalParameters" );
+            foreach( FormalParameter formalparam in _formalParams.Values )
+            {
+                fmlParams.AppendChild( formalparam.ToXml( xmlDoc ) );
+            }
+            application.AppendChild( fmlParams );
+            application.AppendChild( XmlUtils.Serialize( xmlDoc, _extendedAttributes ) );
+            return application;
         }
         #endregion
 

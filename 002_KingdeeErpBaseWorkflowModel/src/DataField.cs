@@ -67,7 +67,19 @@ namespace Kingdee.Erp.Base.Workflow.Model
         #region internal method
         internal XmlElement ToXml( XmlDocument xmlDoc )
         {
-            throw new Exception( "TODO" );
+            XmlElement dataField = xmlDoc.CreateElement( "DataField" );
+            dataField.Attributes.Append( XmlUtils.CreateXmlAttribute( xmlDoc, "Id", Id ) );
+            dataField.Attributes.Append( XmlUtils.CreateXmlAttribute( xmlDoc, "Name", Name ) );
+            dataField.Attributes.Append( XmlUtils.CreateXmlAttribute( xmlDoc, "IsArray", IsArray.ToString() ) );
+            if( DataType != null )
+            {
+                dataField.AppendChild( DataTypeUtils.WriteDataType( xmlDoc, DataType ) );
+            }
+            dataField.AppendChild( XmlUtils.CreateXmlElement( xmlDoc, "InitialValue", _initialValueString ) );
+            dataField.AppendChild( XmlUtils.CreateXmlElement( xmlDoc, "Length", Length.ToString() ) );
+            dataField.AppendChild( XmlUtils.CreateXmlElement( xmlDoc, "Description", Description ) );
+            dataField.AppendChild( XmlUtils.Serialize( xmlDoc, _extendedAttributes ) );
+            return dataField;
         }
         #endregion
 

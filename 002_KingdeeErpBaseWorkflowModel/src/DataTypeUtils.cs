@@ -41,5 +41,30 @@ namespace Kingdee.Erp.Base.Workflow.Model
 
 			return dataType;
 		}
+
+		/// <summary>
+		/// Writes dataType as the DataType element ReadDateType reads.
+		/// </summary>
+		public static XmlElement WriteDataType(XmlDocument xmlDoc, DataType dataType)
+		{
+			XmlElement element = xmlDoc.CreateElement("DataType");
+			XmlElement child;
+			if (dataType is BasicType)
+			{
+				child = xmlDoc.CreateElement("BasicType");
+				child.SetAttribute("Type", ((BasicType)dataType).Type);
+			}
+			else if (dataType is DeclaredType)
+			{
+				child = xmlDoc.CreateElement("DeclaredType");
+				child.SetAttribute("Id", ((DeclaredType)dataType).Id);
+			}
+			else
+			{
+				child = ((ExternalReference)dataType).ToXml(xmlDoc);
+			}
+			element.AppendChild(child);
+			return element;
+		}
 	}
 }

@@ -20,6 +20,15 @@ namespace Kingdee.Erp.Base.Workflow.Model
 			_namespace = element.GetAttribute("namespace");
 		}
 
+		internal XmlElement ToXml(XmlDocument xmlDoc)
+		{
+			XmlElement element = xmlDoc.CreateElement("ExternalReference");
+			element.SetAttribute("xref", _xref);
+			element.SetAttribute("location", _location);
+			element.SetAttribute("namespace", _namespace);
+			return element;
+		}
+
 		public string Xref
 		{
 			get { return _xref; }

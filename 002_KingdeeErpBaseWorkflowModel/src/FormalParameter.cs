@@ -89,6 +89,22 @@ namespace Kingdee.Erp.Base.Workflow.Model
         }
         #endregion
 
+        #region internal method
+        internal XmlElement ToXml( XmlDocument xmlDoc )
+        {
+            XmlElement formalParam = xmlDoc.CreateElement( "FormalParameter" );
+            formalParam.Attributes.Append( XmlUtils.CreateXmlAttribute( xmlDoc, "Id", Id ) );
+            formalParam.Attributes.Append( XmlUtils.CreateXmlAttribute( xmlDoc, "Name", Name ) );
+            formalParam.Attributes.Append( XmlUtils.CreateXmlAttribute( xmlDoc, "RefObj", RefObj ) );
+            formalParam.Attributes.Append( XmlUtils.CreateXmlAttribute( xmlDoc, "RefObjProperty", RefObjProperty ) );
+            formalParam.Attributes.Append( XmlUtils.CreateXmlAttribute( xmlDoc, "Index", Index.ToString() ) );
+            formalParam.Attributes.Append( XmlUtils.CreateXmlAttribute( xmlDoc, "Mode", Mode.ToString() ) );
+            formalParam.AppendChild( XmlUtils.CreateXmlElement( xmlDoc, "Description", Description ) );
+            formalParam.AppendChild( DataTypeUtils.WriteDataType( xmlDoc, DataType ) );
+            return formalParam;
+        }
+        #endregion
+
         #region property
         public string Id
         {

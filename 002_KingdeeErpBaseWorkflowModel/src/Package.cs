@@ -428,12 +428,12 @@ namespace Kingdee.Erp.Base.Workflow.Model
             // root after the root is appended.
             xmlDoc.InsertBefore(xmlDecl, rootEl);
 
-            XmlElement packageHeader = xmlDoc.CreateElement("PackageHeader");
+            XmlElement packageHeader = Header.ToXml(xmlDoc);
             rootEl.AppendChild(packageHeader);
             //添加ConformanceClass节点
-            XmlElement conformanceClassEl = xmlDoc.CreateElement("ConformanceClass");
-            // The conformance class is written as the name of the enum member.
-            conformanceClassEl.Attributes.Append(XmlUtils.CreateXmlAttribute(xmlDoc, "GraphConformance", ConformanceClass.ToString()));
+            // The conformance class is written as the name of the enum member, as the element's
+            // text, which the constructor reads.
+            XmlElement conformanceClassEl = XmlUtils.CreateXmlElement(xmlDoc, "ConformanceClass", ConformanceClass.ToString());
             rootEl.AppendChild(conformanceClassEl);
 
             Script script = Script;

@@ -88,9 +88,20 @@ namespace Kingdee.Erp.Base.Workflow.Model
             participant.Attributes.Append(XmlUtils.CreateXmlAttribute(xmlDoc, "Id", Id));
             participant.Attributes.Append(XmlUtils.CreateXmlAttribute(xmlDoc, "Name", Name));
 
+            participant.Attributes.Append(XmlUtils.CreateXmlAttribute(xmlDoc, "ParterId", ParterId));
+            participant.Attributes.Append(XmlUtils.CreateXmlAttribute(xmlDoc, "OrgTypeID", _orgType));
+
             participant.AppendChild(XmlUtils.CreateXmlElement(xmlDoc, "Description", Description));
 
-            throw new Exception("TODO");
+            XmlElement participantType = xmlDoc.CreateElement("ParticipantType");
+            participantType.Attributes.Append(XmlUtils.CreateXmlAttribute(xmlDoc, "Type", ParticipantType.ToString()));
+            participant.AppendChild(participantType);
+            if (ExternalReference != null)
+            {
+                participant.AppendChild(ExternalReference.ToXml(xmlDoc));
+            }
+            participant.AppendChild(XmlUtils.Serialize(xmlDoc, ExtendedAttributes));
+            return participant;
         }
 
         #region properties

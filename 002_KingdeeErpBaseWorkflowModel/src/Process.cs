@@ -285,9 +285,12 @@ namespace Kingdee.Erp.Base.Workflow.Model
             }
         }
 
+        /// <summary>
+        /// Writes the element the process was read from into xmlDoc.
+        /// </summary>
         internal XmlElement ToXml(XmlDocument xmlDoc)
         {
-            throw new Exception("TODO");
+            return (XmlElement)xmlDoc.ImportNode(XmlElement, true);
         }
         #endregion
 

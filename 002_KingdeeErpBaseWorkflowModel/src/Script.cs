@@ -26,7 +26,11 @@ namespace Kingdee.Erp.Base.Workflow.Model
 
         internal XmlElement ToXml(XmlDocument xmlDoc)
         {
-            throw new Exception("TODO");
+            XmlElement script = xmlDoc.CreateElement("Script");
+            script.AppendChild(XmlUtils.CreateXmlElement(xmlDoc, "Type", Type));
+            script.AppendChild(XmlUtils.CreateXmlElement(xmlDoc, "Version", Version));
+            script.AppendChild(XmlUtils.CreateXmlElement(xmlDoc, "Grammar", Grammar));
+            return script;
         }
         #endregion
 

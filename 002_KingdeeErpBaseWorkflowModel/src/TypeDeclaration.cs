@@ -30,7 +30,12 @@ namespace Kingdee.Erp.Base.Workflow.Model
 
         internal XmlElement ToXml(XmlDocument xmlDoc)
         {
-            throw new Exception("TODO");
+            XmlElement typeDeclaration = xmlDoc.CreateElement("TypeDeclaration");
+            typeDeclaration.Attributes.Append(XmlUtils.CreateXmlAttribute(xmlDoc, "Id", Id));
+            typeDeclaration.Attributes.Append(XmlUtils.CreateXmlAttribute(xmlDoc, "Name", Name));
+            typeDeclaration.AppendChild(XmlUtils.CreateXmlElement(xmlDoc, "Description", Description));
+            typeDeclaration.AppendChild(XmlUtils.Serialize(xmlDoc, _extendedAttributes));
+            return typeDeclaration;
         }
 
         public string Id

@@ -65,11 +65,33 @@ namespace Kingdee.Erp.Base.Workflow.Common
             return element;
         }
 
+        /// <summary>
+        /// An "xsi:" name is put in the XML schema instance namespace, which the package element
+        /// declares.
+        /// </summary>
         public static XmlAttribute CreateXmlAttribute(XmlDocument doc, string name, string value)
         {
-            XmlAttribute attribute = doc.CreateAttribute(name);
+            XmlAttribute attribute = name.StartsWith("xsi:") ?
+                doc.CreateAttribute(name, "http://www.w3.org/2001/XMLSchema-instance") : doc.CreateAttribute(name);
             attribute.Value = value;
             return attribute;
+        }
+
+        /// <summary>
+        /// Writes table as the ExtendedAttributes element Deserialize reads: one ExtendedAttribute
+        /// a entry, with its Name and Value.
+        /// </summary>
+        public static XmlElement Serialize(XmlDocument doc, Hashtable table)
+        {
+            XmlElement element = doc.CreateElement("ExtendedAttributes");
+            foreach (DictionaryEntry entry in table)
+            {
+                XmlElement attribute = doc.CreateElement("ExtendedAttribute");
+                attribute.Attributes.Append(CreateXmlAttribute(doc, "Name", (string)entry.Key));
+                attribute.Attributes.Append(CreateXmlAttribute(doc, "Value", Convert.ToString(entry.Value)));
+                element.AppendChild(attribute);
+            }
+            return element;
         }
         #endregion
     }
