@@ -244,6 +244,16 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 				if(!_refAssembles.Contains(assembly))
 				{
 					_refAssembles.Add(assembly);
+					// 与编译时一样，先找给定的路径，再找运行时目录；只加载一次
+					try
+					{
+						_loadedRefAssemblies.Add(Assembly.LoadFrom(File.Exists(assembly)? assembly:
+							Path.Combine(System.Runtime.InteropServices.RuntimeEnvironment.GetRuntimeDirectory(), assembly)));
+					}
+					catch(IOException)
+					{
+						// 加载不了的程序集不参与查找
+					}
 				}
 			}
 			return Eval(express,context);
@@ -1203,19 +1213,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 					}
 				}
 				ArrayList assemblies = new ArrayList(AppDomain.CurrentDomain.GetAssemblies());
-				foreach(string assemblyName in _refAssembles)
-				{
-					// 与编译时一样，先找给定的路径，再找运行时目录
-					try
-					{
-						assemblies.Add(Assembly.LoadFrom(File.Exists(assemblyName)? assemblyName:
-							Path.Combine(System.Runtime.InteropServices.RuntimeEnvironment.GetRuntimeDirectory(), assemblyName)));
-					}
-					catch(IOException)
-					{
-						// 加载不了的程序集不参与查找
-					}
-				}
+				assemblies.AddRange(_loadedRefAssemblies);
 				foreach(Assembly a in assemblies)
 				{
 					foreach(string name in names)
@@ -2336,6 +2334,9 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 		///</summary>
 		///</Field>
 		private StringCollection _refAssembles = new StringCollection();
+
+		// _refAssembles 中能加载的程序集
+		private ArrayList _loadedRefAssemblies = new ArrayList();
 
 		private ITypeLoader _typeLoader;
 
