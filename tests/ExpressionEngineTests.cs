@@ -1,7 +1,9 @@
 using System;
 using System.CodeDom;
 using System.Collections;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using Kingdee.BOS.SystemFramework.CSharpShell;
 using Kingdee.BOS.SystemFramework.CSharpShell.CodeDom;
 using Xunit;
@@ -84,6 +86,18 @@ namespace Tests
             Assert.Equal(7, new Interpreter().Eval("y = z = x + 2", context));
             Assert.Equal(7, context["y"]);
             Assert.Equal(7, context["z"]);
+
+            context["n"] = null;
+            context["d"] = new DateTime(2024, 1, 2);
+            context["span"] = TimeSpan.FromDays(1);
+            Interpreter interpreter = new Interpreter();
+            Assert.Equal(false, interpreter.Eval("n != null && n.Length > 0", context));
+            Assert.Equal(true, interpreter.Eval("n == null || n.Length == 0", context));
+            Assert.Equal(false, interpreter.Eval("s == null", context));
+            Assert.Equal(false, interpreter.Eval("null == s", context));
+            Assert.Equal(true, interpreter.Eval("s != null", context));
+            Assert.Equal(new DateTime(2024, 1, 3), interpreter.Eval("d + span", context));
+            Assert.Equal(new DateTime(2024, 1, 1), interpreter.Eval("d - span", context));
         }
 
         [Fact]
@@ -181,9 +195,10 @@ namespace Tests
             Assert.Equal(4m, Eval("min(lines, \"Amount\")"));
             Assert.Equal(12m, Eval("min(lines, \"Amount\", \"Amount > 5\")"));
             Assert.Equal(5, Eval("avg(x)"));
-            Assert.Equal(5, Eval("avg(nums)"));
+            Assert.Equal(5m, Eval("avg(nums)"));
             Assert.Equal(12m, Eval("avg(lines, \"Amount\")"));
             Assert.Equal(16m, Eval("avg(lines, \"Amount\", \"Amount > 5\")"));
+            Assert.Null(Eval("avg(lines, \"Amount\", \"Amount > 100\")"));
         }
 
         [Fact]
@@ -296,6 +311,16 @@ namespace Tests
                 TokenType.TypeToken }, Types(tokens));
             Assert.Equal(-4, tokens[1].Value);
             Assert.Equal(3.5m, tokens[2].Value);
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(3.5m, tokens[2].Value);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
             Assert.Equal("a\tb", tokens[3].Value);
             Assert.Equal('c', tokens[4].Value);
             Assert.Equal("System.DateTime", tokens[11].Name);

@@ -298,7 +298,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			{
 				object paramValue = Eval(paramExpr,context);
 				pramArray[index] = paramValue;
-				paramTypes[index] = paramValue.GetType();
+				paramTypes[index] = paramValue == null? typeof(object): paramValue.GetType();
 				++index;
 			}
 			 
@@ -333,7 +333,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 				// 参数值赋值
 				pramArray[index] = paramValue;
 				// 参数类型赋值
-				paramTypes[index] = paramValue.GetType();
+				paramTypes[index] = paramValue == null? typeof(object): paramValue.GetType();
 				++index;
 			}
 			// 获取引用对象类型
@@ -433,7 +433,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			{
 				object paramValue = Eval(paramExpr,context);
 				pramArray[index] = paramValue;
-				paramTypes[index] = paramValue.GetType();
+				paramTypes[index] = paramValue == null? typeof(object): paramValue.GetType();
 				++index;
 			}
 			// 方法
@@ -454,6 +454,10 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 				Type type = refObj.GetType();
 				// 找到方法
 				MethodInfo method = type.GetMethod(methodExpr.MethodName,paramTypes);
+				if(method == null) 
+				{
+					throw new CSharpShellException("method is null");
+				}
 				// 调用方法
 				return method.Invoke(refObj,pramArray);
 			}
@@ -486,6 +490,10 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 					refType = result.GetType();
 				}
 				MethodInfo method = refType.GetMethod(methodExpr.MethodName,paramTypes);
+				if(method == null) 
+				{
+					throw new CSharpShellException("method is null");
+				}
 				return method.Invoke(result,pramArray);
 			}
 		}
@@ -517,6 +525,14 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 		{
 			CodeBinaryOperatorType opType = expr.Operator;
 			
+			// 逻辑与/或先求左值，左值已定结果时不求右值
+			bool isLogical = opType == CodeBinaryOperatorType.BooleanAnd || opType == CodeBinaryOperatorType.BooleanOr;
+			object leftValue = isLogical? Eval(expr.Left,context): null;
+			if(isLogical && Convert.ToBoolean(leftValue) == (opType == CodeBinaryOperatorType.BooleanOr))
+			{
+				return Convert.ToBoolean(leftValue);
+			}
+			
 			object rightValue = Eval(expr.Right,context);
 			
 			// 赋值
@@ -525,10 +541,10 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 				return Assign(expr.Left,rightValue,context);
 			}
 			
-			object leftValue = Eval(expr.Left,context);			
+			if(!isLogical) leftValue = Eval(expr.Left,context);			
 			
 			//类型兼容转换
-			if(leftValue is DateTime || rightValue is DateTime)
+			if((leftValue is DateTime || rightValue is DateTime) && !(rightValue is TimeSpan))
 			{
 				leftValue = Convert.ToDateTime(leftValue);
 				rightValue = Convert.ToDateTime(rightValue);	
@@ -536,8 +552,8 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			//string
 			else if(leftValue is string || rightValue is string)
 			{
-				leftValue = leftValue.ToString();
-				rightValue = rightValue.ToString();
+				if(leftValue != null) leftValue = leftValue.ToString();
+				if(rightValue != null) rightValue = rightValue.ToString();
 			}
 			//decimal
 			else if(leftValue is decimal || rightValue is decimal)
@@ -602,7 +618,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 					return Comparer.Default.Compare(leftValue,rightValue) >= 0;
 				case CodeBinaryOperatorType.IdentityEquality:
 				case CodeBinaryOperatorType.ValueEquality:
-					if(leftValue is string)
+					if(leftValue is string && rightValue != null)
 					{
 						string s = rightValue.ToString();
 						if(s.StartsWith("@@position@@|"))
@@ -649,7 +665,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 						return object.Equals(leftValue,rightValue);
 					}
 				case CodeBinaryOperatorType.IdentityInequality:
-					if(leftValue is string)
+					if(leftValue is string && rightValue != null)
 					{
 						string s = rightValue.ToString();
 						if(s.StartsWith("@@position@@|"))
@@ -1180,7 +1196,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 					type = Type.GetType("System." + typeName);
 				}
 				// 所有程序集
-				if(type == null && !typeName.StartsWith("System."))
+				if(type == null)
 				{
 					Assembly[] ass = AppDomain.CurrentDomain.GetAssemblies();
 
@@ -2000,7 +2016,8 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 						cout = InterpreteExecuteEngine.Add(cout,item);
 					}
 				}
-				return InterpreteExecuteEngine.Divide(cout,collection.Count);
+				if(cout == null) return null;
+				return InterpreteExecuteEngine.Divide(cout,(decimal)collection.Count);
 			}
 			///<Method name="Avg">
 			///<summary>
@@ -2046,7 +2063,8 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 						}
 					}
 				}
-				return InterpreteExecuteEngine.Divide(cout,collection.Count);
+				if(cout == null) return null;
+				return InterpreteExecuteEngine.Divide(cout,(decimal)collection.Count);
 			}
 			///<Method name="Avg">
 			///<summary>
@@ -2106,7 +2124,8 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 						}
 					}
 				}
-				return InterpreteExecuteEngine.Divide(cout,coditionCount);
+				if(cout == null) return null;
+				return InterpreteExecuteEngine.Divide(cout,(decimal)coditionCount);
 			}
 
 			///<Method name="Count">

@@ -113,8 +113,8 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 						return int.Parse(Name);
 					case TokenType.RealLiteral:
 						// Real literals become decimal, not double, so "1.5" yields 1.5m; the
-						// parse follows the current culture's decimal separator.
-						return decimal.Parse(Name);
+						// dot is the decimal separator whatever the current culture.
+						return decimal.Parse(Name, System.Globalization.CultureInfo.InvariantCulture);
 					case TokenType.StringLiteral:
 						return Name;
 					case TokenType.CharacterLiteral:
