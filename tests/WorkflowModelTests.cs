@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using System.Xml;
 using Kingdee.Erp.Base.Workflow;
 using Kingdee.Erp.Base.Workflow.Model;
@@ -149,6 +151,7 @@ namespace Tests
             Assert.Same(order.GetApplication("mail"), tool.Application);
             Assert.Equal("amount", ((ActualParameter)tool.ActualParameters["1"]).Value);
             Assert.Equal("title", ((ActualParameter)tool.ActualParameters["2"]).Value);
+            Assert.True(notify.Tools.ContainsKey(notify.DocumentHashCode, "mail"));
 
             Subflow sub = (Subflow)order.GetActivity("sub");
             Assert.Equal("delivery", sub.SubProcessId);
@@ -189,9 +192,15 @@ namespace Tests
             Assert.Equal("Ann", started[0].EmployeeName);
             Assert.Equal("e2", approve.CompleteEventSubscribers[0].EmployeeId);
             Assert.Empty(approve.ErrorEventSubscribers);
+            Assert.Equal("e3", approve.AssignmentForwardEventSubscribers[0].EmployeeId);
 
             Assert.Equal(SendMessageMode.Initiator, approve.SendMessageMode);
             Assert.Equal(new object[] { "amount", "title" }, approve.OutputArgs.ToArray());
+
+            XmlDocument doc = LoadDocument();
+            ((XmlElement)doc.SelectSingleNode("//ExtendedAttribute[@Name='MessageOutputs']")).SetAttribute("Option", "All, Initiator");
+            SendMessageMode mode = Order(new Package(doc)).GetActivity("approve").SendMessageMode;
+            Assert.NotEqual(SendMessageMode.Assigner, mode & SendMessageMode.Assigner);
         }
 
         [Fact]
@@ -249,7 +258,7 @@ namespace Tests
             ((XmlElement)doc.SelectSingleNode("//Activity[@Id='notify']/Implementation/Tool")).SetAttribute("Id", "fax");
             written = Check(doc, out valid);
             Assert.False(valid);
-            Assert.Contains("Invalid application : mail", written);
+            Assert.Contains("Invalid application : fax", written);
             Assert.Contains("The activity is not valid. (Notify)", written);
         }
 
@@ -324,6 +333,20 @@ namespace Tests
 
             StringWriter writer = new StringWriter();
             Assert.True(clone.CheckValid(writer));
+
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                original.Header.Created = new DateTime(2024, 5, 1, 10, 20, 30, 250);
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+                XmlDocument saved = original.ToXml();
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
+                Assert.Equal(original.Header.Created, new Package(saved).Header.Created);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -843,9 +843,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
 				foreach (XmlElement node in nodes)
 				{
 					string eventTypeId = node.GetAttribute("EventTypeId");
-					// Matches the literal substring "AssignmentFard", so EventTypeIds must contain
-					// that exact text.
-					if (eventTypeId.IndexOf("AssignmentFard")>=0)
+					if (eventTypeId.IndexOf("AssignmentForward")>=0)
 					{
 						eventSubscriberList.Add(new EventSubscriberInfo(node));
 					}

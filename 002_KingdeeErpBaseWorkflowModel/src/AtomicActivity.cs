@@ -79,12 +79,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
 
                     if( this.Process.GetApplication( tool.Id ) == null )
                     {
-                        // When a tool's application is not found, every application defined in the
-                        // process is listed, not the missing tool id.
-                        foreach( Application app in this.Process.Applications.Values )
-                        {
-                            infoWriter.WriteLine( LocalUtils.FormatResourceString( "invalid application" ) + " : " + app.Id );
-                        }
+                        infoWriter.WriteLine( LocalUtils.FormatResourceString( "invalid application" ) + " : " + tool.Id );
                         isValid = false;
                         break;
                     }

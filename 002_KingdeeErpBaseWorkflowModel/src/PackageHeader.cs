@@ -57,15 +57,15 @@ namespace Kingdee.Erp.Base.Workflow.Model
         #endregion
 
         /// <summary>
-        /// Writes every field as a child element. Created is written using DateTime.ToString with
-        /// the current culture.
+        /// Writes every field as a child element. Created is written in the round-trip format,
+        /// whatever the current culture.
         /// </summary>
         internal XmlElement ToXml(XmlDocument xmlDoc)
         {
             XmlElement packageHeader = xmlDoc.CreateElement("PackageHeader");
             packageHeader.AppendChild(XmlUtils.CreateXmlElement(xmlDoc, "XPDLVersion", XpdlVersion));
             packageHeader.AppendChild(XmlUtils.CreateXmlElement(xmlDoc, "Vendor", Vendor));
-            packageHeader.AppendChild(XmlUtils.CreateXmlElement(xmlDoc, "Created", Created.ToString()));
+            packageHeader.AppendChild(XmlUtils.CreateXmlElement(xmlDoc, "Created", Created.ToString("o", System.Globalization.CultureInfo.InvariantCulture)));
             packageHeader.AppendChild(XmlUtils.CreateXmlElement(xmlDoc, "Description", Description));
             packageHeader.AppendChild(XmlUtils.CreateXmlElement(xmlDoc, "Documentation", Documentation));
             packageHeader.AppendChild(XmlUtils.CreateXmlElement(xmlDoc, "PriorityUnit", PriorityUnit));

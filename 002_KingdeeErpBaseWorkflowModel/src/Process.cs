@@ -39,6 +39,17 @@ namespace Kingdee.Erp.Base.Workflow.Model
             _name = String.Empty;
             _accessLevel = AccessLevel.Public;
             _processHeader = new ProcessHeader(this);
+            _redefinableHeader = new RedefinableHeader();
+            _formalParams = new SortedList();
+            _dataFields = new Hashtable();
+            _participants = new Hashtable();
+            _applications = new Hashtable();
+            _activitySets = new Hashtable();
+            _activities = new Hashtable();
+            _transitions = new Hashtable();
+            _extendedAttributes = new Hashtable();
+            _activityExtendedRelation = new Hashtable();
+            _package = package;
         }
 
         /// <summary>

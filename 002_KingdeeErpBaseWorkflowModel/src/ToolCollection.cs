@@ -45,11 +45,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
 			}
 		}
 
-		/// <summary>
-		/// Takes a ProcessCollection and casts each element to Tool, so any Process element throws
-		/// InvalidCastException.
-		/// </summary>
-		public void AddRange(ProcessCollection tools)
+		public void AddRange(ToolCollection tools)
 		{
 			foreach (Tool tool in tools)
 			{
@@ -64,11 +60,11 @@ namespace Kingdee.Erp.Base.Workflow.Model
 		}
 
 		/// <summary>
-		/// The key is "docHashCode:toolId", while Add keys by Id only.
+		/// Tools are keyed by Id alone, as Add keys them, so docHashCode is not part of the key.
 		/// </summary>
 		public bool ContainsKey(int docHashCode, string toolId)
 		{
-			string hashKey = docHashCode + ":" + toolId;
+			string hashKey = toolId;
 			return _tools.ContainsKey(hashKey);
 		}
 

@@ -255,7 +255,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
 		/// <summary>
 		/// 前置实参发送给当前任务的参与者
 		/// </summary>
-		Performer = 3,
+		Performer = 8,
 
 		/// <summary>
 		/// 发送给流程发起人
@@ -265,7 +265,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
         /// <summary>
         /// 发送给发放者
         /// </summary>
-        Assigner = 5,
+        Assigner = 16,
        
 
     }

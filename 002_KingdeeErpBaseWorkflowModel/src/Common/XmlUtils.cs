@@ -32,7 +32,7 @@ namespace Kingdee.Erp.Base.Workflow.Common
             string text = ReadString(node, name);
             if (text == null || text.Trim().Length == 0)
                 return DateTime.MinValue;
-            return DateTime.Parse(text);
+            return DateTime.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>
