@@ -82,12 +82,12 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
             try
             {
                 CSharpCodeExpressionParser parser = new CSharpCodeExpressionParser();
-                CodeExpression codeExpression = parser.Parse(expression);
+                parser.Parse(expression);
             }
             catch
             {
                 // Any exception from parsing, including one caused by null input, is reported as
-                // invalid rather than rethrown. The parsed result is discarded because only
+                // invalid rather than rethrown. The parsed result is not kept because only
                 // success matters here.
                 result = false;
             }
@@ -98,8 +98,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
         public static Token[] GetTokenOfExpression(string expression)
         {
             CSharpCodeExpressionParser parser = new CSharpCodeExpressionParser();
-            Token[] tokenArray = parser.GetTokenArray(expression);
-            return tokenArray;
+            return parser.GetTokenArray(expression);
         }
     }
 }

@@ -87,9 +87,9 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
                 throw new CSharpShellException("expression eval error. expression is '" + express + "' " + detail, e);
             }
 
-            Type complieType = objAssembly.GetType("CSharpShell.Temporary.TempClass");
-            Object objTempClass = Activator.CreateInstance(complieType);
-            MethodInfo mi = complieType.GetMethod("Eval");
+            Type compiledType = objAssembly.GetType("CSharpShell.Temporary.TempClass");
+            Object objTempClass = Activator.CreateInstance(compiledType);
+            MethodInfo mi = compiledType.GetMethod("Eval");
             // The same Hashtable is passed to the generated Eval, which reads each variable back
             // out of it by key, so it must still hold the entries used to build the class.
             return mi.Invoke(objTempClass, new Object[] { context });
@@ -99,9 +99,9 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
         /// 生成表达式对应的c#代码(没有上下文变量)
         /// </summary>
         /// <param name="express">表达式</param>
-        public void GenerateCSharptCode(CodeExpression express)
+        public void GenerateCSharpCode(CodeExpression express)
         {
-            GenerateCSharptCode(express, null);
+            GenerateCSharpCode(express, null);
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
         /// </summary>
         /// <param name="express">表达式</param>
         /// <param name="context">表达式中使用到的变量</param>
-        public void GenerateCSharptCode(CodeExpression express, Hashtable context)
+        public void GenerateCSharpCode(CodeExpression express, Hashtable context)
         {
             //生成表达式类的代码Dom
             CodeCompileUnit cu = this.MakeCodeCompileUnit(express, context);
@@ -216,7 +216,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
                     // The cast uses the same runtime type as the declaration, so the assignment
                     // compiles; that type must be reachable from the referenced assemblies, or the
                     // compile fails.
-                    CodeCastExpression castExp = new CodeCastExpression(exp.Value.GetType(), indexerExp);
+                    CodeCastExpression castExp = new CodeCastExpression(type, indexerExp);
                     //变量赋值赋值语句   varName = context[varName]
                     CodeAssignStatement assignStatement = new CodeAssignStatement(varrefExp, castExp);
 

@@ -154,8 +154,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 				// 代码类型辨别表达式
 				CodeTypeOfExpression objExpr = (CodeTypeOfExpression)expr;
 				string typeName = objExpr.Type.BaseType;
-				Type t = GetTypeByName(typeName);
-				return t;
+				return GetTypeByName(typeName);
 			}
 			else if(expr is CodeTypeReferenceExpression)
 			{
@@ -224,8 +223,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 		///</Method>
 		public Type GetReferenceType(CodeTypeReferenceExpression expr,Hashtable context)
 		{
-			Type ret = GetTypeByName(expr.Type.BaseType);
-			return ret;
+			return GetTypeByName(expr.Type.BaseType);
 		}
 		
 		///<Method name="Eval">
@@ -1116,8 +1114,6 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			{
 				CodePropertyReferenceExpression propExpr = (CodePropertyReferenceExpression) leftExpr;
 				
-				
-				CodeExpression targetObj = propExpr.TargetObject;
 				string propName = propExpr.PropertyName;
 
 				// 根据左边的表达式获得引用对象
@@ -1198,9 +1194,9 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 				// 所有程序集
 				if(type == null)
 				{
-					Assembly[] ass = AppDomain.CurrentDomain.GetAssemblies();
+					Assembly[] domainAssemblies = AppDomain.CurrentDomain.GetAssemblies();
 
-					foreach(Assembly a in ass)
+					foreach(Assembly a in domainAssemblies)
 					{
 						type = a.GetType(typeName);
 						if(type != null)
@@ -1338,9 +1334,6 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			// 参数
 			object[] paras = new object[expr.Parameters.Length];
 			
-			// 参数类型
-			Hashtable typeMapping = new Hashtable();
-			
 			// 索引
 			int index = 0;
 			
@@ -1353,10 +1346,10 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			}
 
 			// 聚合函数
-			object reuslt;
-			if (handler != null && handler(expr.FunctionName, paras, out reuslt))
+			object result;
+			if (handler != null && handler(expr.FunctionName, paras, out result))
 			{
-				return reuslt;
+				return result;
 			}
 			return FunctionUtils.EvalSpecialFunction(expr.FunctionName,paras);
 		}
@@ -1482,16 +1475,16 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			public static object Sum(ICollection collection)
 			{
 				// 求和
-				object cout = null;
+				object result = null;
 				foreach(object item in collection)
 				{
-					if(cout == null) cout = item;
+					if(result == null) result = item;
 					else
 					{//什么类型都可以
-						cout = InterpreteExecuteEngine.Add(cout,item);
+						result = InterpreteExecuteEngine.Add(result,item);
 					}
 				}
-				return cout;
+				return result;
 			}
 			///<Method name="Sum">
 			///<summary>
@@ -1505,7 +1498,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			public static object Sum(ICollection collection,string propertyName)
 			{
 				// 求和
-				object cout = null;
+				object result = null;
 				foreach(object item in collection)
 				{
 					// 类型
@@ -1517,10 +1510,10 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 					{
 						// 属性值
 						object val = propInfo.GetValue(item,new object[0]);
-						if(cout == null) cout = val;
+						if(result == null) result = val;
 						else
 						{
-							cout = InterpreteExecuteEngine.Add(cout,val);
+							result = InterpreteExecuteEngine.Add(result,val);
 						}
 					}
 					else
@@ -1530,14 +1523,14 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 							throw new Exception("TODO");
 						
 						object val = fInfo.GetValue(item);
-						if(cout == null) cout = val;
+						if(result == null) result = val;
 						else
 						{
-							cout = InterpreteExecuteEngine.Add(cout,val);
+							result = InterpreteExecuteEngine.Add(result,val);
 						}
 					}
 				}
-				return cout;
+				return result;
 			}
 			
 			///<Method name="Sum">
@@ -1553,7 +1546,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			public static object Sum(ICollection collection,string propertyName,string conditionExpr)
 			{
 				// 求和
-				object cout = null;
+				object result = null;
 				string conditionExpr2 = "item." + conditionExpr.Trim();
 				CodeExpression conExpr = Parser.Parse(conditionExpr2);
 				foreach(object item in collection)
@@ -1571,10 +1564,10 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 						{
 							// 属性值
 							object val2 = propInfo.GetValue(item,new object[0]);
-							if(cout == null) cout = val2;
+							if(result == null) result = val2;
 							else
 							{
-								cout = InterpreteExecuteEngine.Add(cout,val2);
+								result = InterpreteExecuteEngine.Add(result,val2);
 							}
 						}
 						else
@@ -1584,15 +1577,15 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 								throw new Exception("TODO");
 						
 							object val2 = fInfo.GetValue(item);
-							if(cout == null) cout = val2;
+							if(result == null) result = val2;
 							else
 							{
-								cout = InterpreteExecuteEngine.Add(cout,val2);
+								result = InterpreteExecuteEngine.Add(result,val2);
 							}
 						}
 					}
 				}
-				return cout;
+				return result;
 			}
 			///<Method name="Max">
 			///<summary>
@@ -1649,17 +1642,17 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			public static object Max(ICollection collection)
 			{
 				// 求最大
-				object cout = null;
+				object result = null;
 				foreach(object item in collection)
 				{
-					if(cout == null) cout = item;
+					if(result == null) result = item;
 					else
 					{
-						if(Comparer.Default.Compare(item,cout) > 0)
-							cout = item;
+						if(Comparer.Default.Compare(item,result) > 0)
+							result = item;
 					}
 				}
-				return cout;
+				return result;
 			}
 			///<Method name="Max">
 			///<summary>
@@ -1673,7 +1666,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			public static object Max(ICollection collection,string propertyName)
 			{
 				// 求最大
-				object cout = null;
+				object result = null;
 				foreach(object item in collection)
 				{
 					// 类型
@@ -1684,11 +1677,11 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 					{
 						// 属性值
 						object val = propInfo.GetValue(item,new object[0]);
-						if(cout == null) cout = val;
+						if(result == null) result = val;
 						else
 						{
-							if(Comparer.Default.Compare(val,cout) > 0)
-								cout = val;
+							if(Comparer.Default.Compare(val,result) > 0)
+								result = val;
 						}
 					}
 					else
@@ -1698,15 +1691,15 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 							throw new Exception("TODO");
 						
 						object val = fInfo.GetValue(item);
-						if(cout == null) cout = val;
+						if(result == null) result = val;
 						else
 						{
-							if(Comparer.Default.Compare(val,cout) > 0)
-								cout = val;
+							if(Comparer.Default.Compare(val,result) > 0)
+								result = val;
 						}
 					}
 				}
-				return cout;
+				return result;
 			}
 			///<Method name="Max">
 			///<summary>
@@ -1721,7 +1714,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			public static object Max(ICollection collection,string propertyName,string conditionExpr)
 			{
 				// 求最大
-				object cout = null;
+				object result = null;
 
 				string conditionExpr2 = "item." + conditionExpr.Trim();
 				CodeExpression conExpr = Parser.Parse(conditionExpr2);
@@ -1748,11 +1741,11 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 						{
 							// 属性值
 							object val2 = propInfo.GetValue(item,new object[0]);
-							if(cout == null) cout = val2;
+							if(result == null) result = val2;
 							else
 							{
-								if(Comparer.Default.Compare(val2,cout) > 0)
-									cout = val2;
+								if(Comparer.Default.Compare(val2,result) > 0)
+									result = val2;
 							}
 						}
 						else
@@ -1762,16 +1755,16 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 								throw new Exception("TODO");
 						
 							object val2 = fInfo.GetValue(item);
-							if(cout == null) cout = val2;
+							if(result == null) result = val2;
 							else
 							{
-								if(Comparer.Default.Compare(val2,cout) > 0)
-									cout = val2;
+								if(Comparer.Default.Compare(val2,result) > 0)
+									result = val2;
 							}
 						}
 					}
 				}
-				return cout;
+				return result;
 			}
 			///<Method name="Min">
 			///<summary>
@@ -1828,17 +1821,17 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			public static object Min(ICollection collection)
 			{
 				// 求最小
-				object cout = null;
+				object result = null;
 				foreach(object item in collection)
 				{
-					if(cout == null) cout = item;
+					if(result == null) result = item;
 					else
 					{
-						if(Comparer.Default.Compare(item,cout) < 0)
-							cout = item;
+						if(Comparer.Default.Compare(item,result) < 0)
+							result = item;
 					}
 				}
-				return cout;
+				return result;
 			}
 			///<Method name="Min">
 			///<summary>
@@ -1852,7 +1845,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			public static object Min(ICollection collection,string propertyName)
 			{
 				// 求最小
-				object cout = null;
+				object result = null;
 				foreach(object item in collection)
 				{
 					// 类型
@@ -1863,11 +1856,11 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 					{
 						// 属性值
 						object val = propInfo.GetValue(item,new object[0]);
-						if(cout == null) cout = val;
+						if(result == null) result = val;
 						else
 						{
-							if(Comparer.Default.Compare(val,cout) < 0)
-								cout = val;
+							if(Comparer.Default.Compare(val,result) < 0)
+								result = val;
 						}
 					}
 					else
@@ -1877,15 +1870,15 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 							throw new Exception("TODO");
 						
 						object val = fInfo.GetValue(item);
-						if(cout == null) cout = val;
+						if(result == null) result = val;
 						else
 						{
-							if(Comparer.Default.Compare(val,cout) < 0)
-								cout = val;
+							if(Comparer.Default.Compare(val,result) < 0)
+								result = val;
 						}
 					}
 				}
-				return cout;
+				return result;
 			}
 			///<Method name="Min">
 			///<summary>
@@ -1900,7 +1893,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			public static object Min(ICollection collection,string propertyName,string conditionExpr)
 			{
 				// 求最小
-				object cout = null;
+				object result = null;
 
 				string conditionExpr2 = "item." + conditionExpr.Trim();
 				CodeExpression conExpr = Parser.Parse(conditionExpr2);
@@ -1927,11 +1920,11 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 						{
 							// 属性值
 							object val2 = propInfo.GetValue(item,new object[0]);
-							if(cout == null) cout = val2;
+							if(result == null) result = val2;
 							else
 							{
-								if(Comparer.Default.Compare(val2,cout) < 0)
-									cout = val2;
+								if(Comparer.Default.Compare(val2,result) < 0)
+									result = val2;
 							}
 						}
 						else
@@ -1941,16 +1934,16 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 								throw new Exception("TODO");
 						
 							object val2 = fInfo.GetValue(item);
-							if(cout == null) cout = val2;
+							if(result == null) result = val2;
 							else
 							{
-								if(Comparer.Default.Compare(val2,cout) < 0)
-									cout = val2;
+								if(Comparer.Default.Compare(val2,result) < 0)
+									result = val2;
 							}
 						}
 					}
 				}
-				return cout;
+				return result;
 			}
 			///<Method name="Avg">
 			///<summary>
@@ -2007,17 +2000,17 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			public static object Avg(ICollection collection)
 			{
 				// 求平均
-				object cout = null;
+				object result = null;
 				foreach(object item in collection)
 				{
-					if(cout == null) cout = item;
+					if(result == null) result = item;
 					else
 					{
-						cout = InterpreteExecuteEngine.Add(cout,item);
+						result = InterpreteExecuteEngine.Add(result,item);
 					}
 				}
-				if(cout == null) return null;
-				return InterpreteExecuteEngine.Divide(cout,(decimal)collection.Count);
+				if(result == null) return null;
+				return InterpreteExecuteEngine.Divide(result,(decimal)collection.Count);
 			}
 			///<Method name="Avg">
 			///<summary>
@@ -2031,7 +2024,7 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			public static object Avg(ICollection collection,string propertyName)
 			{
 				// 求平均
-				object cout = null;
+				object result = null;
 				foreach(object item in collection)
 				{
 					// 类型
@@ -2043,10 +2036,10 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 					{
 						// 属性值
 						object val = propInfo.GetValue(item,new object[0]);
-						if(cout == null) cout = val;
+						if(result == null) result = val;
 						else
 						{
-							cout = InterpreteExecuteEngine.Add(cout,val);
+							result = InterpreteExecuteEngine.Add(result,val);
 						}
 					}
 					else
@@ -2056,15 +2049,15 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 							throw new Exception("TODO");
 						
 						object val = fInfo.GetValue(item);
-						if(cout == null) cout = val;
+						if(result == null) result = val;
 						else
 						{
-							cout = InterpreteExecuteEngine.Add(cout,val);
+							result = InterpreteExecuteEngine.Add(result,val);
 						}
 					}
 				}
-				if(cout == null) return null;
-				return InterpreteExecuteEngine.Divide(cout,(decimal)collection.Count);
+				if(result == null) return null;
+				return InterpreteExecuteEngine.Divide(result,(decimal)collection.Count);
 			}
 			///<Method name="Avg">
 			///<summary>
@@ -2079,10 +2072,10 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			public static object Avg(ICollection collection,string propertyName,string conditionExpr)
 			{
 				// 条件结果
-				int coditionCount = 0;
+				int conditionCount = 0;
 				
 				// 聚合的值
-				object cout = null;
+				object result = null;
 				string conditionExpr2 = "item." + conditionExpr.Trim();
 				CodeExpression conExpr = Parser.Parse(conditionExpr2);
 				foreach(object item in collection)
@@ -2098,15 +2091,15 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 					
 					if((bool)val)
 					{
-						++coditionCount;
+						++conditionCount;
 						if(propInfo != null)
 						{
 							// 属性值
 							object val2 = propInfo.GetValue(item,new object[0]);
-							if(cout == null) cout = val2;
+							if(result == null) result = val2;
 							else
 							{
-								cout = InterpreteExecuteEngine.Add(cout,val2);
+								result = InterpreteExecuteEngine.Add(result,val2);
 							}
 						}
 						else
@@ -2116,16 +2109,16 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 								throw new Exception("TODO");
 						
 							object val2 = fInfo.GetValue(item);
-							if(cout == null) cout = val2;
+							if(result == null) result = val2;
 							else
 							{
-								cout = InterpreteExecuteEngine.Add(cout,val2);
+								result = InterpreteExecuteEngine.Add(result,val2);
 							}
 						}
 					}
 				}
-				if(cout == null) return null;
-				return InterpreteExecuteEngine.Divide(cout,(decimal)coditionCount);
+				if(result == null) return null;
+				return InterpreteExecuteEngine.Divide(result,(decimal)conditionCount);
 			}
 
 			///<Method name="Count">

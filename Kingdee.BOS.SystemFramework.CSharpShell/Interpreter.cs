@@ -111,20 +111,20 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			return Eval(text, (Hashtable)null);
 		}
 
-		public object Eval(string text, bool complie)
+		public object Eval(string text, bool compile)
 		{
-			return Eval(text, null, complie);
+			return Eval(text, null, compile);
 		}
 
 		/// <summary>
 		/// Throws InvalidCastException unless ExecuteEngine is a CompileExecuteEngine, as it is
 		/// after the parameterless constructor.
 		/// </summary>
-		public void GenerateCSharptCode(string text, Hashtable context)
+		public void GenerateCSharpCode(string text, Hashtable context)
 		{
 			CodeExpression expr = Parser.Parse(text);
 			((CompileExecuteEngine)ExecuteEngine).ImportNameSpaces = importNameSpaces;
-			((CompileExecuteEngine)ExecuteEngine).GenerateCSharptCode(expr, context);
+			((CompileExecuteEngine)ExecuteEngine).GenerateCSharpCode(expr, context);
 		}
 
 

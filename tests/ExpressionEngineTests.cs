@@ -131,7 +131,7 @@ namespace Tests
         }
 
         [Fact]
-        public void GenerateCSharptCodePrintsTheClass()
+        public void GenerateCSharpCodePrintsTheClass()
         {
             Interpreter interpreter = new Interpreter();
             interpreter.ImportNameSpace("System.Text");
@@ -142,7 +142,7 @@ namespace Tests
             Console.SetOut(output);
             try
             {
-                interpreter.GenerateCSharptCode("x * 2", context);
+                interpreter.GenerateCSharpCode("x * 2", context);
             }
             finally
             {
