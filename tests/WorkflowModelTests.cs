@@ -80,8 +80,8 @@ namespace Tests
             Participant boss = (Participant)Find(package.Participants, "boss");
             Assert.Equal(ParticipantType.Relation, boss.ParticipantType);
             Assert.Equal(RelationType.IndirectSupervisor, boss.RelationType);
-            Assert.Equal(RelationRefercenceType.ProcessInitator, boss.RefercenceType);
-            Assert.Equal("obj1", boss.RefercenceObjectId);
+            Assert.Equal(RelationRefercenceType.ProcessInitator, boss.ReferenceType);
+            Assert.Equal("obj1", boss.ReferenceObjectId);
 
             boss.ExtendedAttributes["relationType"] = "9";
             XpdlParseException unknown = Assert.Throws<XpdlParseException>(delegate { object r = boss.RelationType; });
@@ -141,7 +141,7 @@ namespace Tests
 
             Transition t2 = order.GetTransition("t2");
             Assert.Equal(ConditionType.Condition, t2.Condition.Type);
-            Assert.Equal("amount > 100", t2.Condition.Xpression);
+            Assert.Equal("amount > 100", t2.Condition.Expression);
             Assert.Equal(ConditionType.Otherwise, order.GetTransition("t3").Condition.Type);
             Assert.Equal("red", order.GetTransition("t5").ExtendedAttributes["Color"]);
 
@@ -296,11 +296,11 @@ namespace Tests
             Assert.Equal(ParticipantType.OrganizationalUnit, dept.ParticipantType);
             Assert.Equal("Buyers", dept.Description);
             Assert.Equal(2, dept.OrgType);
-            Assert.Equal("ns", ((Participant)Find(clone.Participants, "pool")).ExternalReference.Namesapce);
+            Assert.Equal("ns", ((Participant)Find(clone.Participants, "pool")).ExternalReference.Namespace);
             Participant boss = (Participant)Find(clone.Participants, "boss");
             Assert.Equal("p9", boss.ParterId);
             Assert.Equal(RelationType.IndirectSupervisor, boss.RelationType);
-            Assert.Equal(RelationRefercenceType.ProcessInitator, boss.RefercenceType);
+            Assert.Equal(RelationRefercenceType.ProcessInitator, boss.ReferenceType);
 
             Application mail = (Application)Find(clone.Applications, "mail");
             Assert.Equal("Sends mail", mail.Description);

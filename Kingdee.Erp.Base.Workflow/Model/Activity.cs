@@ -64,7 +64,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
 		// Owner
 		private Process _process;
 
-		// This can be either a Package or an ActivitySet
+		// This can be either a Process or an ActivitySet
 		private object _parent ;
 
 		private readonly bool _isImplementationActivity;
@@ -244,7 +244,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
             }
             else
             {
-                _priority = 3;
+                _priority = Package.NormalPriority;
             }
 
             // Handle Deadlines
@@ -532,9 +532,9 @@ namespace Kingdee.Erp.Base.Workflow.Model
 			{
 				ICollection incomingTransitions = IncomingTransitions;
 				Hashtable previousActs = new Hashtable(incomingTransitions.Count);
-				foreach (Transition transiton in incomingTransitions)
+				foreach (Transition transition in incomingTransitions)
 				{
-					previousActs.Add(transiton.FromActivity.Id, transiton.FromActivity);
+					previousActs.Add(transition.FromActivity.Id, transition.FromActivity);
 				}
 				return previousActs;
 			}
@@ -550,9 +550,9 @@ namespace Kingdee.Erp.Base.Workflow.Model
 			{
 				ICollection outgoingTransitions = OutgoingTransitions;
 				Hashtable postActs = new Hashtable(outgoingTransitions.Count);
-				foreach (Transition transiton in outgoingTransitions)
+				foreach (Transition transition in outgoingTransitions)
 				{
-					postActs.Add(transiton.Id, transiton.ToActivity);
+					postActs.Add(transition.Id, transition.ToActivity);
 				}
 				return postActs;
 			}

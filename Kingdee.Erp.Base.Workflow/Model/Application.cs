@@ -42,9 +42,9 @@ namespace Kingdee.Erp.Base.Workflow.Model
             if( fmlParams != null )
             {
                 XmlNodeList list = fmlParams.SelectNodes( "FormalParameter" );
-                foreach( XmlElement xmlTrans in list )
+                foreach( XmlElement xmlParam in list )
                 {
-                    FormalParameter formalparam = new FormalParameter( xmlTrans );
+                    FormalParameter formalparam = new FormalParameter( xmlParam );
                     // Duplicate FormalParameter ids make Hashtable.Add throw and abort
                     // construction.
                     _formalParams.Add( formalparam.Id, formalparam );

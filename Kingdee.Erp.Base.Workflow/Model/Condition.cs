@@ -21,17 +21,17 @@ namespace Kingdee.Erp.Base.Workflow.Model
                 _type = ConditionType.Condition;
             }
             // InnerText joins all text under the element, including text in child elements.
-            _xpression = element.InnerText;
+            _expression = element.InnerText;
         }
         #endregion
 	
         #region property
 
-        public string Xpression
+        public string Expression
         {
             get
             {
-                return _xpression;
+                return _expression;
             }
         }
 
@@ -45,7 +45,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
         #endregion 
 	
         #region fields 
-        private string _xpression;
+        private string _expression;
         private ConditionType _type;
         #endregion
     }

@@ -50,7 +50,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
             // DataType stays null when the element is absent, and InitialValue then throws for any
             // non-empty value.
             if( xmlDataType != null )
-                _datatype = DataTypeUtils.ReadDateType( xmlDataType );
+                _datatype = DataTypeUtils.ReadDataType( xmlDataType );
 
             XmlElement extendedAttributes = (XmlElement)element.SelectSingleNode( "ExtendedAttributes" );
             if( extendedAttributes != null )

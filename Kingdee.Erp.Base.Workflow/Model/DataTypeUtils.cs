@@ -12,7 +12,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
 		/// XmlElement cast throw, and no child gives a null dereference. Unknown element names
 		/// raise WfException carrying the name.
 		/// </summary>
-		public static DataType ReadDateType(XmlElement element)
+		public static DataType ReadDataType(XmlElement element)
 		{
 			if (element == null)
 			{
@@ -43,7 +43,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
 		}
 
 		/// <summary>
-		/// Writes dataType as the DataType element ReadDateType reads.
+		/// Writes dataType as the DataType element ReadDataType reads.
 		/// </summary>
 		public static XmlElement WriteDataType(XmlDocument xmlDoc, DataType dataType)
 		{

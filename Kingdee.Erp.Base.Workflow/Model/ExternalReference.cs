@@ -37,7 +37,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
 		{
 			get { return _location; }
 		}
-		public string Namesapce
+		public string Namespace
 		{
 			get { return _namespace; }
 		}

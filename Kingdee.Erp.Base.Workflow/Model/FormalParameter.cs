@@ -66,7 +66,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
                 // message.
                 throw new XpdlParseException( "DataType element is not found in FormalParameter '" + _id + "'" );
             }
-            _dataType = DataTypeUtils.ReadDateType( xmlDataType );
+            _dataType = DataTypeUtils.ReadDataType( xmlDataType );
 
             if( mode != null && mode.Length != 0 )
             {

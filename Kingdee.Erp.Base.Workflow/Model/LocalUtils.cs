@@ -31,11 +31,9 @@ namespace Kingdee.Erp.Base.Workflow.Model
 				}
 			}
 
-            CultureInfo ci = Thread.CurrentThread.CurrentUICulture;
-
-            // The database setting's culture overrides the thread UI culture read above; the
-            // thread culture is used only when the setting gives null.
-            ci = WorkflowRuntime.DbSetting.CultureInfo;
+            // The database setting's culture overrides the thread UI culture; the thread
+            // culture is used only when the setting gives null.
+            CultureInfo ci = WorkflowRuntime.DbSetting.CultureInfo;
             
             if(ci==null)
                 return resourceManager.GetString(key, Thread.CurrentThread.CurrentUICulture);

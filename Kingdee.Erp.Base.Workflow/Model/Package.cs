@@ -401,7 +401,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
         /// Writes the XPDL schema attributes plus Id and Name. Empty values are written when those
         /// are unset.
         /// </summary>
-        private XmlElement CreateRoootElement(XmlDocument xmlDoc)
+        private XmlElement CreateRootElement(XmlDocument xmlDoc)
         {
             XmlElement packageEl = XmlUtils.CreateXmlElement(xmlDoc, "Package", null);
             packageEl.Attributes.Append(XmlUtils.CreateXmlAttribute(xmlDoc, "xmlns:xsi", "http://www.w3.org/2001/XMLSchema-instance"));
@@ -422,7 +422,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
             XmlDocument xmlDoc = new XmlDocument();
             XmlDeclaration xmlDecl = xmlDoc.CreateXmlDeclaration("1.0", "utf-8", null);  
 
-            XmlElement rootEl = CreateRoootElement(xmlDoc);            
+            XmlElement rootEl = CreateRootElement(xmlDoc);            
             xmlDoc.AppendChild(rootEl);
             // The declaration must come before the root element, so it is inserted ahead of the
             // root after the root is appended.
@@ -500,8 +500,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
         /// </summary>
         public Package Clone()
         {
-            Package package = new Package(ToXml());
-            return package;
+            return new Package(ToXml());
         }
         #endregion
 

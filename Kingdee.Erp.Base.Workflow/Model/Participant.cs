@@ -42,10 +42,10 @@ namespace Kingdee.Erp.Base.Workflow.Model
                 _externalReference = new ExternalReference(externalRefEl);
             }
 
-            XmlElement participanteTypeEl = (XmlElement)element.SelectSingleNode("ParticipantType");
+            XmlElement participantTypeEl = (XmlElement)element.SelectSingleNode("ParticipantType");
             // The type is matched without regard to case. The three underscored XPDL spellings map
             // explicitly, and any other value must be an enum name, or Enum.Parse throws.
-            string type = participanteTypeEl.GetAttribute("Type");
+            string type = participantTypeEl.GetAttribute("Type");
             if (type != null && type.Length != 0)
             {
                 if ( type.ToLower() == "organizational_unit")
@@ -163,7 +163,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
         }
 
         // 关系的要素
-        public RelationRefercenceType RefercenceType
+        public RelationRefercenceType ReferenceType
         {
             // Parsed without regard to case. A missing "referenceType" passes null to Enum.Parse,
             // which throws.
@@ -173,7 +173,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
                 return (RelationRefercenceType)Enum.Parse(typeof(RelationRefercenceType), refType, true);
             }
         }
-        public string RefercenceObjectId
+        public string ReferenceObjectId
         {
             get
             {

@@ -53,24 +53,23 @@ namespace Kingdee.Erp.Base.Workflow.Model
 
 		public void AddRange(ICollection value)
 		{
-			foreach (Participant process in value)
+			foreach (Participant participant in value)
 			{
-				Add(process);
+				Add(participant);
 			}
 		}
 
-		public void AddRange(ParticipantCollection processes)
+		public void AddRange(ParticipantCollection participants)
 		{
-			foreach (Participant process in processes)
+			foreach (Participant participant in participants)
 			{
-				Add(process);
+				Add(participant);
 			}
 		}
 
 		public bool Contains(Participant value)
 		{
-			string hashKey = value.Id ;
-			return _participants.ContainsKey(hashKey);
+			return _participants.ContainsKey(value.Id);
 		}
 
 		public bool ContainsKey( string participantId)
@@ -127,9 +126,9 @@ namespace Kingdee.Erp.Base.Workflow.Model
 		#endregion
 		#region IEnumerable Members
 
-		public void CopyTo(Participant[] processes, int index)
+		public void CopyTo(Participant[] participants, int index)
 		{
-			_participants.Values.CopyTo(processes, index);
+			_participants.Values.CopyTo(participants, index);
 		}
 
 		#endregion

@@ -273,10 +273,10 @@ namespace Kingdee.Erp.Base.Workflow.Model
             // Activity relations live inside the extended attributes section, so they are read
             // from the XML again rather than from the deserialized table.
             string xPath = "ExtendedAttributes/ExtendedAttribute[@Name='ActivityRelation']";
-            XmlElement culteElement = (XmlElement)element.SelectSingleNode(xPath);
-            if (culteElement != null)
+            XmlElement relationElement = (XmlElement)element.SelectSingleNode(xPath);
+            if (relationElement != null)
             {
-                XmlNodeList rList = culteElement.SelectNodes("Relation");
+                XmlNodeList rList = relationElement.SelectNodes("Relation");
                 foreach (XmlElement rEle in rList)
                 {
                     ActivityExtendedRelation ar = new ActivityExtendedRelation(rEle);

@@ -57,7 +57,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
             if (priString != null && priString.Length != 0)
                 _priority = int.Parse(priString);
             else
-                _priority = 3;// 默认优先级别为中
+                _priority = Package.NormalPriority;// 默认优先级别为中
 
             XmlElement timeEstimationElement = (XmlElement)element.SelectSingleNode("TimeEstimation");
             // TimeEstimation stays null when the element is missing, so callers must check.

@@ -51,7 +51,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
                 int[] indexes = new int[actualParamList.Count];
                 for (int i = 0; i < actualParamList.Count; i++)
                 {
-                    indexes[i] = int.Parse(((XmlElement)actualParamList[i]).GetAttribute("Index").ToString());
+                    indexes[i] = int.Parse(((XmlElement)actualParamList[i]).GetAttribute("Index"));
                 }
                 Array.Sort(indexes);
                 for (int i = 0; i < indexes.Length; i++)
@@ -60,7 +60,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
                     {
                         // The first element with the index wins; a repeated index finds the same
                         // element again and Add throws on the duplicate key.
-                        if (indexes[i] == int.Parse(((XmlElement)actualParamList[j]).GetAttribute("Index").ToString()))
+                        if (indexes[i] == int.Parse(((XmlElement)actualParamList[j]).GetAttribute("Index")))
                         {
                             _actualParams.Add(indexes[i].ToString(), new ActualParameter((XmlElement)actualParamList[j]));
                             break;

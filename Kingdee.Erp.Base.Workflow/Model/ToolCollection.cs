@@ -55,8 +55,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
 
 		public bool Contains(Tool value)
 		{
-			string hashKey = value.Id ;
-			return _tools.ContainsKey(hashKey);
+			return _tools.ContainsKey(value.Id);
 		}
 
 		/// <summary>
@@ -64,8 +63,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
 		/// </summary>
 		public bool ContainsKey(int docHashCode, string toolId)
 		{
-			string hashKey = toolId;
-			return _tools.ContainsKey(hashKey);
+			return _tools.ContainsKey(toolId);
 		}
 
 		public void CopyTo(Array array, int index)

@@ -39,7 +39,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
             _toActivityId = element.GetAttribute("To");
             // Missing From or To attributes give empty strings, which later fail the lookup in
             // CheckValid.
-            _desc = XmlUtils.ReadString((XmlNode)element, "Description");
+            _desc = XmlUtils.ReadString(element, "Description");
 
    
 

@@ -22,7 +22,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
         {
             _id = element.GetAttribute("Id");
             _name = element.GetAttribute("Name");
-            _desc = XmlUtils.ReadString((XmlNode)element, "Description");
+            _desc = XmlUtils.ReadString(element, "Description");
             // Extended attributes are deserialized from the whole element, not from an
             // ExtendedAttributes child.
             _extendedAttributes = XmlUtils.Deserialize(element);

@@ -17,9 +17,7 @@ namespace Kingdee.Erp.Base.Workflow.Model
         /// </summary>
         public Package ReadPackage(XmlDocument document)
         {
-            Package package = new Package(document);
-
-            return package;
+            return new Package(document);
         }
 
         public void ReadPackage(XmlElement element, Package package)
