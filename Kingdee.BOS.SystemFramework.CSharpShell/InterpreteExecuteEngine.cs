@@ -239,9 +239,9 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 		{
 			foreach(string assembly in referencedAssemblies)
 			{
-				if(!_refAssembles.Contains(assembly))
+				if(!_refAssemblies.Contains(assembly))
 				{
-					_refAssembles.Add(assembly);
+					_refAssemblies.Add(assembly);
 					// 与编译时一样，先找给定的路径，再找运行时目录；只加载一次
 					try
 					{
@@ -2232,9 +2232,9 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 					throw new Exception("Expression: param must be string!");
 				}
 				string expr = pramArray[0].ToString().ToLower();
-				string par = pramArray[1].ToString().ToLower();
+				string pattern = pramArray[1].ToString().ToLower();
 				
-				if(expr.IndexOf(par)!=-1)
+				if(expr.IndexOf(pattern)!=-1)
 					return true;
 				else
 					return false;
@@ -2265,18 +2265,18 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 					throw new Exception("Expression: invalid parameter.the first and second parameter must be string,the three and fourth parameter must be int.");
 					
 				}
-				string par1 = pramArray[0].ToString();
-				char[] par2 = pramArray[1].ToString().ToCharArray();
-				int par3 = (int)pramArray[2];
-				int par4 = (int)pramArray[3];
+				string expr = pramArray[0].ToString();
+				char[] sep = pramArray[1].ToString().ToCharArray();
+				int start = (int)pramArray[2];
+				int end = (int)pramArray[3];
 				
-				if(par2.Length > 1)
+				if(sep.Length > 1)
 				{
 					throw new Exception("Expression: the length of split string must not larger than 1.");
 					
 				}
-				string[] array = par1.Split(par2);
-				return MemberResult(array,par3,par4);
+				string[] array = expr.Split(sep);
+				return MemberResult(array,start,end);
 			}
 
 			///<Method name="MemberResult">
@@ -2339,15 +2339,15 @@ namespace Kingdee.BOS.SystemFramework.CSharpShell
 			}
 		}
 		
-		///<Field name="_refAssembles">
+		///<Field name="_refAssemblies">
 		///<summary>
 		/// 引用到的程序集
-		/// _refAssembles
+		/// _refAssemblies
 		///</summary>
 		///</Field>
-		private StringCollection _refAssembles = new StringCollection();
+		private StringCollection _refAssemblies = new StringCollection();
 
-		// _refAssembles 中能加载的程序集
+		// _refAssemblies 中能加载的程序集
 		private ArrayList _loadedRefAssemblies = new ArrayList();
 
 		private ITypeLoader _typeLoader;
