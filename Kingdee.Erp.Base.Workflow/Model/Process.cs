@@ -159,12 +159,12 @@ namespace Kingdee.Erp.Base.Workflow.Model
             XmlElement activitysetsElement = (XmlElement)element.SelectSingleNode("ActivitySets");
             if (activitysetsElement != null)
             {
-                ActivitySet asset;
+                ActivitySet activitySet;
                 XmlNodeList asList = activitysetsElement.SelectNodes("ActivitySet");
                 foreach (XmlElement asEle in asList)
                 {
-                    asset = new ActivitySet(asEle, this);
-                    _activitySets.Add(asset.Id, asset);
+                    activitySet = new ActivitySet(asEle, this);
+                    _activitySets.Add(activitySet.Id, activitySet);
                 }
             }
 
@@ -213,17 +213,17 @@ namespace Kingdee.Erp.Base.Workflow.Model
                         {
                             // Only the first child of Implementation decides the kind, so it must
                             // be Tool or SubFlow; anything else is rejected.
-                            XmlElement aeleExtechnique = (XmlElement)aeleType.ChildNodes.Item(0);
-                            if (aeleExtechnique == null)
+                            XmlElement impl = (XmlElement)aeleType.ChildNodes.Item(0);
+                            if (impl == null)
                             {
                                 msg = string.Format(LocalUtils.FormatResourceString("Invalid xpdl document.") +
                                     LocalUtils.FormatResourceString("activity parse error.") +
                                     LocalUtils.FormatResourceString("no define implementation"), aEle.GetAttribute("Name"));
                                 throw (new XpdlParseException(msg));
                             }
-                            else if (aeleExtechnique.Name == "Tool")
+                            else if (impl.Name == "Tool")
                                 activity = new AtomicActivity(aEle, this);
-                            else if (aeleExtechnique.Name == "SubFlow")
+                            else if (impl.Name == "SubFlow")
                                 activity = new Subflow(aEle, this);
                             else
                                 throw new XpdlParseException("not surpport");
